@@ -55,6 +55,10 @@ public class GameManager : MonoBehaviour
 
     public int ballCount;
     public int levelCompleteCount;
+    /// <summary>
+    /// Address whose Date header is the clock for free hints; set in the inspector.
+    /// </summary>
+    public string timeServerUrl = "https://www.google.com";
 
     private void OnApplicationQuit()
     {
@@ -498,7 +502,7 @@ public class GameManager : MonoBehaviour
             // the single-letter pattern.
             var lastHint = DateTime.ParseExact(PlayerPrefs.GetString("last_hint_time"), "yyyy/M/d H:m:s",
                 System.Globalization.CultureInfo.InvariantCulture);
-            WWW www = new WWW("https://www.google.com");
+            WWW www = new WWW(timeServerUrl);
             yield return www;
             var currentDate = DateTime.ParseExact(www.responseHeaders["date"], "ddd, dd MMM yyyy HH:mm:ss GMT",
                 System.Globalization.CultureInfo.InvariantCulture);
@@ -528,7 +532,7 @@ public class GameManager : MonoBehaviour
         else
         {
             // First run: records the current network time and grants two hints immediately.
-            WWW www = new WWW("https://www.google.com");
+            WWW www = new WWW(timeServerUrl);
             yield return www;
             var currentDate = DateTime.ParseExact(www.responseHeaders["date"], "ddd, dd MMM yyyy HH:mm:ss GMT",
                 System.Globalization.CultureInfo.InvariantCulture);
