@@ -218,7 +218,7 @@ public static class Scenes
         var rotate = Machine("AutoRotate", root, TransformType.AutoRotate, 0, 0, 90, 0);
         rotate.GetComponent<ObjectManager>().pauseable = true;
         var moving = Machine("AutoMoving", root, TransformType.AutoMoving, -1, 1, 1, 1);
-        moving.GetComponent<ObjectManager>().vertical = true;
+        (moving.GetComponent<ObjectManager>().vertical, moving.GetComponent<ObjectManager>().isNegative) = (true, true);
         var gun = Make("Gun", root);
         gun.transform.position = new Vector3(-5, 4);
         gun.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;

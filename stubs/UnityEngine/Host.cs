@@ -38,7 +38,7 @@ namespace UnityEngine
         }
 
         /// <summary>Registers a scene builder under the next build index.</summary>
-        public static void AddScene(string name, Action build) => scenes.Add((name, build));
+        public static int AddScene(string name, Action build) { scenes.Add((name, build)); return scenes.Count - 1; }
         internal static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : null;
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
         internal static void RequestLoad(int index) => pendingLoad = index;
