@@ -32,7 +32,7 @@ namespace UnityEngine
             kept.Clear(); scene.Clear(); prefabs.Clear(); coroutines.Clear(); pendingDestroy.Clear(); scenes.Clear();
             pendingLoad = null; activeScene = -1; frame = 0;
             Time.timeScale = 1; Time.time = 0; Time.unscaledTime = 0;
-            Input.touchCount = 0; AudioListener.volume = 1;
+            Input.touchCount = 0; Input.deviceOrientation = DeviceOrientation.Unknown; AudioListener.volume = 1;
             EventSystems.EventSystem.current.SetSelectedGameObject(null);
             AppLovin.Reset(); Facebook.Unity.FB.Reset();
         }
