@@ -13,6 +13,7 @@ public class MenuTests : Harness
         Assert.True(Game.starToUnlock[LevelType.Easy]);
         Assert.False(Game.starToUnlock[LevelType.Normal]);
         Assert.Contains("fb: fb_mobile_activate_app", output.ToString());
+        Assert.Contains("ad: banner", output.ToString());
         Assert.DoesNotContain("Splash", shown);
         Assert.Contains("sounds playing: Theme", shown);
         Assert.Contains("listener volume: 1", shown);
