@@ -86,7 +86,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
     }
 
     public class BoxCollider2D : Collider2D { }
@@ -100,8 +99,6 @@ namespace UnityEngine
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static partial class Host
@@ -238,7 +235,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Grid : Behaviour { }

@@ -68,22 +68,20 @@ namespace UnityEngine
                 values = new Dictionary<string, object>();
                 if (File.Exists(file))
                     foreach (var line in File.ReadAllLines(file).Select(l => l.Split('\t', 3)).Where(p => p.Length == 3))
-                        values[line[0]] = line[1] == "i" ? int.Parse(line[2]) : line[1] == "f" ? float.Parse(line[2]) : (object)line[2];
+                        values[line[0]] = line[1] == "i" ? int.Parse(line[2]) : (object)line[2];
                 return values;
             }
         }
 
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteAll() => Values.Clear();
 
         public static void Save() => File.WriteAllLines(file, Values.Select(p =>
-            $"{p.Key}\t{(p.Value is int ? "i" : p.Value is float ? "f" : "s")}\t{p.Value}"));
+            $"{p.Key}\t{(p.Value is int ? "i" : "s")}\t{p.Value}"));
     }
 
     /// <summary>A real HTTP GET; a coroutine that yields it resumes once the answer is in.</summary>
@@ -92,8 +90,6 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        public string text { get; private set; } = "";
-        public string error { get; private set; }
 
         public WWW(string url) { task = Get(url); }
 
@@ -103,19 +99,14 @@ namespace UnityEngine
             {
                 using var response = await client.GetAsync(url);
                 foreach (var h in response.Headers.Concat(response.Content.Headers)) responseHeaders[h.Key] = string.Join(", ", h.Value);
-                text = await response.Content.ReadAsStringAsync();
             }
-            catch (Exception e) { error = e.Message; }
+            catch (Exception) { }
         }
 
-        public bool isDone => task.IsCompleted;
         public override bool keepWaiting { get { task.Wait(); return false; } }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
-    }
+    public class ScriptableObject : Object { }
 
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }

@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         /// <summary>Where the stand-ins print: logs, ads, analytics and scene loads.</summary>
         public static TextWriter Out = Console.Out;
-        public static int frame { get; private set; }
         internal static bool building;
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
@@ -30,7 +29,7 @@ namespace UnityEngine
         public static void Reset()
         {
             kept.Clear(); scene.Clear(); prefabs.Clear(); coroutines.Clear(); pendingDestroy.Clear(); scenes.Clear();
-            pendingLoad = null; activeScene = -1; frame = 0;
+            pendingLoad = null; activeScene = -1;
             Time.timeScale = 1; Time.time = 0; Time.unscaledTime = 0;
             Input.touchCount = 0; Input.deviceOrientation = DeviceOrientation.Unknown; AudioListener.volume = 1;
             EventSystems.EventSystem.current.SetSelectedGameObject(null);
@@ -72,7 +71,6 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            frame++;
             foreach (var b in Behaviours(false)) if (!b.started && b.enabled && Live(b)) { b.started = true; Call(b, "Start", null); }
             if (Time.timeScale > 0)
             {
@@ -242,7 +240,7 @@ namespace UnityEngine
 
         static GameObject Clone(GameObject source, Dictionary<object, object> map)
         {
-            var go = new GameObject(source.name, source.transform is RectTransform) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name, source.transform is RectTransform) { tag = source.tag };
             go.activeSelf_ = source.activeSelf_;
             map[source] = go;
             map[source.transform] = go.transform;

@@ -43,7 +43,6 @@ namespace UnityEngine
         internal bool activeSelf_ = true, prefab;
         public Transform transform { get; private set; }
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject(string name = "New Game Object", params Type[] types) : this(name, types.Contains(typeof(RectTransform)))
         {
@@ -146,9 +145,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)Host.Call(this, method, null));
         public void StopCoroutine(IEnumerator routine) => Host.coroutines.RemoveAll(c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Host.coroutines.Remove(routine);
         public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -157,7 +154,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = Vector3.one;
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
 
@@ -186,8 +182,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
     }
 }
@@ -34,7 +33,6 @@ namespace UnityEngine.UI
 
     public class Graphic : Behaviour
     {
-        public Color color = Color.white;
     }
 
     public class Image : Graphic
