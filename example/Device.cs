@@ -55,7 +55,7 @@ public static class Device
     static void Click(System.Collections.Generic.List<string> words)
     {
         int n = 1;
-        if (words.Count > 1 && int.TryParse(words[^1], out n)) words.RemoveAt(words.Count - 1); else n = 1;
+        if (words.Count > 1 && int.TryParse(words[^1], out var index)) { n = index; words.RemoveAt(words.Count - 1); }
         var text = string.Join(" ", words);
         var button = Host.ActiveObjects().Select(g => g.GetComponent<Button>())
             .Where(b => b != null && b.enabled && (b.name == text || b.GetComponentsInChildren<TMP_Text>().Any(t => t.text == text)))

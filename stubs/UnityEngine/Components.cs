@@ -95,7 +95,7 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
+        public Collider2D collider;
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts;
         public Transform transform => collider.transform;
@@ -117,10 +117,11 @@ namespace UnityEngine
                 return true;
             }
             Vector2 pa = a.transform.position, pb = b.transform.position;
-            var dir = (pb - pa).normalized == Vector2.zero ? Vector2.right : (pb - pa).normalized;
+            var dir = (pb - pa).normalized;
+            if (dir == Vector2.zero) dir = Vector2.right;
             var contact = new[] { new ContactPoint2D { point = (pa + pb) * 0.5f } };
-            a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = cb, otherCollider = ca, relativeVelocity = dir * speed, contacts = contact });
-            b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = ca, otherCollider = cb, relativeVelocity = -dir * speed, contacts = contact });
+            a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = cb, relativeVelocity = dir * speed, contacts = contact });
+            b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = ca, relativeVelocity = -dir * speed, contacts = contact });
             return true;
         }
     }
