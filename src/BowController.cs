@@ -30,6 +30,8 @@ public class BowController : MonoBehaviour
 
     private List<GameObject> arrows = new List<GameObject>();
 
+    private GameObject loadedArrow;
+
     private bool pause = true;
 
     // Start is called before the first frame update
@@ -45,6 +47,10 @@ public class BowController : MonoBehaviour
 
     public void Unpause(){
         pause = false;
+        if (loadedArrow != null)
+        {
+            Destroy(loadedArrow);
+        }
         // Stopped first so repeated unpausing never runs two shooting loops.
         StopAllCoroutines();
         StartCoroutine("StartShooting");
@@ -52,6 +58,10 @@ public class BowController : MonoBehaviour
 
     public void Pause(){
         pause = true;
+        if (loadedArrow != null)
+        {
+            Destroy(loadedArrow);
+        }
         StopAllCoroutines();
     }
 
@@ -66,7 +76,7 @@ public class BowController : MonoBehaviour
             }
             if (target == null)
             {
-                target = GameObject.FindWithTag("Player").transform;
+                target = GameObject.FindWithTag("Player")?.transform;
 			}
 			if (target == null)
 			{
@@ -96,8 +106,10 @@ public class BowController : MonoBehaviour
         while (true) {
             // The arrow stays a child of the bow for delay seconds before it is shot.
             GameObject a = Instantiate(arrow, this.transform);
+            loadedArrow = a;
             arrows.Add(a);
             yield return new WaitForSeconds(delay);
+            loadedArrow = null;
             ShootArrow shootArrow = a.GetComponent<ShootArrow>();
             shootArrow.arrowSpeed = arrowSpeed;
             shootArrow.shoot();

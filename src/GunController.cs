@@ -21,6 +21,7 @@ public class GunController : MonoBehaviour
     public float rotateSpeed;
     public bool homing;
     private List<GameObject> bullets = new List<GameObject>();
+    private GameObject loadedBullet;
     private bool pause = true;
 
     void Start()
@@ -33,6 +34,10 @@ public class GunController : MonoBehaviour
     public void Unpause()
     {
         pause = false;
+        if (loadedBullet != null)
+        {
+            Destroy(loadedBullet);
+        }
         StopAllCoroutines();
         StartCoroutine("StartShootingGun");
     }
@@ -40,6 +45,10 @@ public class GunController : MonoBehaviour
     public void Pause()
     {
         pause = true;
+        if (loadedBullet != null)
+        {
+            Destroy(loadedBullet);
+        }
         StopAllCoroutines();
     }
 
@@ -55,7 +64,7 @@ public class GunController : MonoBehaviour
 
             if (target == null)
             {
-                target = GameObject.FindWithTag("Player").transform;
+                target = GameObject.FindWithTag("Player")?.transform;
             }
 
             if (target == null)
@@ -86,8 +95,10 @@ public class GunController : MonoBehaviour
             // The bullet is created first and fired only after delay, so it sits at the gun during
             // the wait.
             GameObject bulletClone = Instantiate(bullet, transform);
+            loadedBullet = bulletClone;
             bullets.Add(bulletClone);
             yield return new WaitForSeconds(delay);
+            loadedBullet = null;
             ShootGun shootGun = bulletClone.GetComponent<ShootGun>();
             shootGun.gunSpeed = bulletSpeed;
             shootGun.shoot();

@@ -7,13 +7,16 @@ using Xunit;
 public class HazardTests : Harness
 {
     static int Count(string name) => Host.ActiveObjects().Count(g => g.name == name);
+    static int Loaded(string name) => Host.ActiveObjects().Count(g => g.name == name && g.GetComponent<Rigidbody2D>().velocity == Vector2.zero);
     static float Volume(string sound) => AudioManager.instance.sounds.First(s => s.name == sound).source.volume;
 
     [Fact]
     public void GunsAndBowsFireHomeAndLoseTheirShotsOutOfBounds()
     {
         Open("Easy", 2);
-        Run("touch", "wait 0.2", "release", "wait 1.5");
+        Run("touch", "wait 0.2");
+        Assert.Equal(1, Loaded("Bullet(Clone)"));
+        Run("release", "wait 1.5");
         Assert.True(Playing("Arrow"));
         Assert.True(Find("String").GetComponent<Animator>().GetBool("shoot"));
         var arrow = Find("Arrow(Clone)");
@@ -48,6 +51,8 @@ public class HazardTests : Harness
         Run("click Hint", "wait 0.1");
         Assert.Equal(0, Find("Gun").GetComponent<Rigidbody2D>().angularVelocity);
         Assert.Equal(0, Find("Bow").GetComponent<Rigidbody2D>().angularVelocity);
+        Run("click Close", "wait 1.2");
+        Assert.Equal((1, 1), (Loaded("Bullet(Clone)"), Loaded("Arrow(Clone)")));
     }
 
     [Fact]
