@@ -346,12 +346,12 @@ public class ObjectManager : MonoBehaviour
         // reverses the travel at each end.
         if (currentValue.Equals(maxValue))
         {
-            direction = true;
+            direction = isNegative;
         }
 
         if (currentValue.Equals(minValue))
         {
-            direction = false;
+            direction = !isNegative;
         }
     }
 

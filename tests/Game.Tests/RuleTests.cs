@@ -96,6 +96,9 @@ public class RuleTests : Harness
         Assert.Equal(0, Body(shuttle).position.x, 3);
         Drive(shuttle, false, 0.3f);
         Assert.Equal(1.5f, Body(shuttle).position.x, 3);
+        var forward = Machine(TransformType.AutoMoving, -1, 1, m => (m.positiveMultiplier, m.negativeMultiplier) = (5, 5));
+        Drive(forward, false, 0.5f);
+        Assert.Equal(0.5f, Body(forward).position.x, 3);
     }
 
     [Fact]
