@@ -36,8 +36,8 @@ public class CrateController : MonoBehaviour
         float pitch = 0.5f;
         if (magnitude > minimumMagitude)
         {
-            // The lerp factor is clamped to 1, so the volume is always 0.5 whatever min is.
-            volume = Mathf.Lerp(0, 0.5f, min);
+            // Louder with impact speed, up to 0.5 at min.
+            volume = Mathf.Lerp(0, 0.5f, magnitude / min);
             pitch = UnityEngine.Random.Range(0.8f, 1.2f);
             audioManager.SetVolume(soundName, volume);
             audioManager.SetPitch(soundName, pitch);

@@ -71,7 +71,7 @@ public class HazardTests : Harness
         Run("hit Crate Popper 2");
         Assert.DoesNotContain(new[] { "WoodDrop1", "WoodDrop2", "WoodDrop3" }, Playing);
         Run("hit Crate Popper 20");
-        Assert.Contains(new[] { "WoodDrop1", "WoodDrop2", "WoodDrop3" }, Playing);
+        Assert.Equal(0.2f, Volume(new[] { "WoodDrop1", "WoodDrop2", "WoodDrop3" }.Single(Playing)), 3);
 
         Run("hit Player AutoRotate 5", "hit Player AutoRotate 1");
         Assert.DoesNotContain(new[] { "BallHit1", "BallHit2", "BallHit3" }, Playing);
