@@ -10,7 +10,7 @@ public class FinishLine : MonoBehaviour
 
     void Update()
     {
-        // Spins around the Y axis at 90 degrees for each frame's fixed step.
-        this.transform.Rotate(new Vector3(0, 90 * Time.fixedDeltaTime, 0));
+        // Spins around the Y axis at 90 degrees a second.
+        this.transform.Rotate(new Vector3(0, 90 * Time.deltaTime, 0));
     }
 }

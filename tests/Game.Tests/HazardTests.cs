@@ -104,6 +104,8 @@ public class HazardTests : Harness
         float spin = Find("Finish Line").transform.eulerAngles.y;
         Run("wait 0.2");
         Assert.Equal(spin + 18, Find("Finish Line").transform.eulerAngles.y, 1);
+        Run("pause", "wait 0.2");
+        Assert.Equal(spin + 18, Find("Finish Line").transform.eulerAngles.y, 1);
 
         Reboot();
         PlayerPrefs.SetInt("Easy_1", 5);
