@@ -307,6 +307,7 @@ public class ControlManager : MonoBehaviour
     /// </summary>
     private void OnChangeOrientation(bool potrait)
     {
+        isPotrait = potrait;
         float width = slider.GetComponent<RectTransform>().rect.width;
         ClearStars();
         foreach (float star in stars)
