@@ -277,7 +277,7 @@ public class ControlManager : MonoBehaviour
         // The banner ad is shown only when no hint replay is running.
         if (gameManager.isHint)
         {
-            StartCoroutine(Hint());
+            StartCoroutine("Hint");
         }
         else
         {
@@ -479,7 +479,7 @@ public class ControlManager : MonoBehaviour
         {
             Failed();
             gameManager.isHint = false;
-            StopCoroutine(Hint());
+            StopCoroutine("Hint");
             return;
         }
         audioManager.Play("Win");

@@ -143,8 +143,14 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)Host.Call(this, method, null));
+        public Coroutine StartCoroutine(string method)
+        {
+            var started = StartCoroutine((IEnumerator)Host.Call(this, method, null));
+            if (started != null) started.method = method;
+            return started;
+        }
         public void StopCoroutine(IEnumerator routine) => Host.coroutines.RemoveAll(c => c.routine == routine);
+        public void StopCoroutine(string method) => Host.coroutines.RemoveAll(c => c.owner == this && c.method == method);
         public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this);
     }
 
@@ -204,6 +210,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string method;
         internal object wait;
         internal int phase;
         internal float until;
