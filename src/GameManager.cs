@@ -174,10 +174,13 @@ public class GameManager : MonoBehaviour
 
     void Awake()
     {
-        // A second copy returns early and never becomes the instance, but it is not destroyed
-        // here.
+        // A second copy, made when the menu scene loads again, never becomes the instance and
+        // removes itself.
         if (instance != null)
+        {
+            Destroy(gameObject);
             return;
+        }
         StartCoroutine(getTime());
         if (!SDK_KEY.Equals(SDK_KEY)) Debug.LogError("SDK KEY MISSMATCH");
         else
