@@ -81,12 +81,12 @@ public class ControlManager : MonoBehaviour
             standardAspectRatioWidth = 1334;
         }
         float f = standardAspectRatioWidth / standardAspectRatioHeight;
-        float screenAspectRatio = (float)Screen.width / (float)Screen.height;
+        float screenAspectRatio = (float)Screen.width / Screen.height;
         float ratio = f / screenAspectRatio;
-        cinemachine.m_Lens.OrthographicSize = c1Default * ratio;
-        cinemachineSecondary.m_Lens.OrthographicSize = c2Default * ratio;
-        cinemachineLandscape.m_Lens.OrthographicSize = c3Default * ratio;
-        cinemachineLandscapeSecondary.m_Lens.OrthographicSize = c4Default * ratio;
+        cinemachine.m_Lens.OrthographicSize = cinemachineDefaultSize * ratio;
+        cinemachineSecondary.m_Lens.OrthographicSize = cinemachineSecondaryDefaultSize * ratio;
+        cinemachineLandscape.m_Lens.OrthographicSize = cinemachineLandscapeDefaultSize * ratio;
+        cinemachineLandscapeSecondary.m_Lens.OrthographicSize = cinemachineLandscapeSecondaryDefaultSize * ratio;
         // Forces the cameras to z = -1 so they sit in front of the 2D scene.
         cinemachine.transform.position = new Vector3(cinemachine.transform.position.x, cinemachine.transform.position.y, -1);
         cinemachineSecondary.transform.position = new Vector3(cinemachineSecondary.transform.position.x, cinemachineSecondary.transform.position.y, -1);
@@ -164,10 +164,10 @@ public class ControlManager : MonoBehaviour
         ControlManager.instance = this;
         gunControllers = GetComponentsInChildren<GunController>();
         bowControllers = GetComponentsInChildren<BowController>();
-        c1Default = cinemachine.m_Lens.OrthographicSize;
-        c2Default = cinemachineSecondary.m_Lens.OrthographicSize;
-        c3Default = cinemachineLandscape.m_Lens.OrthographicSize;
-        c4Default = cinemachineLandscapeSecondary.m_Lens.OrthographicSize;
+        cinemachineDefaultSize = cinemachine.m_Lens.OrthographicSize;
+        cinemachineSecondaryDefaultSize = cinemachineSecondary.m_Lens.OrthographicSize;
+        cinemachineLandscapeDefaultSize = cinemachineLandscape.m_Lens.OrthographicSize;
+        cinemachineLandscapeSecondaryDefaultSize = cinemachineLandscapeSecondary.m_Lens.OrthographicSize;
     }
 
     private void ShowInterestial(){
@@ -241,9 +241,8 @@ public class ControlManager : MonoBehaviour
         levelIndex = GetLevelIndex(sceneIndex);
         currentLevel = gameManager.levelManagers[levelIndex];
         StartCoroutine("PlayGame");
-        LevelManager levelManager = gameManager.levelManagers[levelIndex];
-        tapToStart.transform.GetChild(1).GetComponent<TextMeshProUGUI>().SetText(String.Format("Level {0}", levelManager.lvlNumber.ToString()));
-        tapToStart.transform.GetChild(2).GetComponent<TextMeshProUGUI>().SetText(levelManager.levelType.ToString());
+        tapToStart.transform.GetChild(1).GetComponent<TextMeshProUGUI>().SetText(String.Format("Level {0}", currentLevel.lvlNumber.ToString()));
+        tapToStart.transform.GetChild(2).GetComponent<TextMeshProUGUI>().SetText(currentLevel.levelType.ToString());
         // On a new level, or on level 0, the game waits for a tap-to-start. On a reload of the
         // same level, such as a hint or a retry, it skips straight into play.
         if (gameManager.levelIndex != levelIndex || levelIndex == 0)
@@ -266,7 +265,7 @@ public class ControlManager : MonoBehaviour
             transition.GetComponent<Image>().enabled = false;
             cinemachineSecondary.Priority = 1;
             ready = true;
-            RemoveTapTopStart();
+            RemoveTapToStart();
             if (!audioManager.isPlaying("Clicking")){
               audioManager.Play("Clicking");
             }
@@ -438,7 +437,7 @@ public class ControlManager : MonoBehaviour
     /// Loses once the ball leaves the side bounds or drops below the bottom. There is no upper
     /// bound.
     /// </summary>
-    private void isFailed()
+    private void checkFailed()
     {
         if (isFinished) return;
         Vector3 ballPos = player.transform.position;
@@ -521,7 +520,7 @@ public class ControlManager : MonoBehaviour
         }
     }
 
-    private void RemoveTapTopStart()
+    private void RemoveTapToStart()
     {
         tapToStart.GetComponent<Image>().enabled = false;
     }
@@ -538,7 +537,7 @@ public class ControlManager : MonoBehaviour
         {
             if (touched)
             {
-                RemoveTapTopStart();
+                RemoveTapToStart();
                 StartCoroutine("SetReady");
                 cinemachineSecondary.Priority = 1;
             }
@@ -575,7 +574,7 @@ public class ControlManager : MonoBehaviour
             audioManager.Stop("Clicking");
         }
         touched = touchScreen();
-        isFailed();
+        checkFailed();
         if (isMoving)
         {
             if(!audioManager.isPlaying("Clicking")){
@@ -688,11 +687,11 @@ public class ControlManager : MonoBehaviour
     private UnityEngine.Rigidbody2D[] rigidbodies;
     private bool touched;
     /// <summary>
-    ///     default variables
+    /// Lens sizes as set in the inspector, captured in Awake.
     /// </summary>
-    private float c1Default;
-    private float c2Default;
-    private float c3Default;
-    private float c4Default;
+    private float cinemachineDefaultSize;
+    private float cinemachineSecondaryDefaultSize;
+    private float cinemachineLandscapeDefaultSize;
+    private float cinemachineLandscapeSecondaryDefaultSize;
     private GameObject tapToStart;
 }
