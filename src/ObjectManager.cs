@@ -110,27 +110,27 @@ public class ObjectManager : MonoBehaviour
         // on isNegative and the press direction.
         if (joint2D != null)
         {
-            var jointMotorSpeed2D = joint2D.limitState;
+            var limitState = joint2D.limitState;
             if (!isNegative)
             {
-                if ((jointMotorSpeed2D == JointLimitState2D.UpperLimit) && !pressed)
+                if ((limitState == JointLimitState2D.UpperLimit) && !pressed)
                 {
                     isMax = true;
                 }
 
-                if ((jointMotorSpeed2D == JointLimitState2D.LowerLimit) && pressed)
+                if ((limitState == JointLimitState2D.LowerLimit) && pressed)
                 {
                     isMax = true;
                 }
             }
             else
             {
-                if ((jointMotorSpeed2D == JointLimitState2D.UpperLimit) && pressed)
+                if ((limitState == JointLimitState2D.UpperLimit) && pressed)
                 {
                     isMax = true;
                 }
 
-                if ((jointMotorSpeed2D == JointLimitState2D.LowerLimit) && !pressed)
+                if ((limitState == JointLimitState2D.LowerLimit) && !pressed)
                 {
                     isMax = true;
                 }
@@ -358,41 +358,41 @@ public class ObjectManager : MonoBehaviour
     /// <summary>
     /// Changing the press state clears isMax, so a hinge held at one limit can move back.
     /// </summary>
-    public void changeValue(bool direction)
+    public void changeValue(bool pressed)
     {
-        if (lastPressed != direction)
+        if (lastPressed != pressed)
         {
-            lastPressed = direction;
+            lastPressed = pressed;
             isMax = false;
         }
 
         if (transformType == TransformType.Hinge)
         {
-            MoveHinge(direction);
+            MoveHinge(pressed);
             return;
         }
 
         if (transformType == TransformType.Auto)
         {
-            MoveRotation(direction);
+            MoveRotation(pressed);
             return;
         }
 
         if (transformType == TransformType.MovingPlatform)
         {
-            MoveMovingPlatform(direction);
+            MoveMovingPlatform(pressed);
             return;
         }
 
         if (transformType == TransformType.AutoRotate)
         {
-            AutoRotate(direction);
+            AutoRotate(pressed);
             return;
         }
 
         if (transformType == TransformType.AutoMoving)
         {
-            AutoMoving(direction);
+            AutoMoving(pressed);
             return;
         }
     }
