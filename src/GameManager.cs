@@ -218,7 +218,7 @@ public class GameManager : MonoBehaviour
 
         // Order matters: counts must be zeroed by InitLevelCount before CountLevel increments
         // them.
-        isUnlocked();
+        initializeUnlocked();
         InitLevelCount();
         CountLevel();
 
@@ -383,16 +383,14 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void InitLevelCount()
     {
-        var i = 0;
         foreach (LevelType level in Enum.GetValues(typeof(LevelType)))
         {
             levelCountType[level] = 0;
             completedLevelCountType[level] = 0;
-            i += 1;
         }
     }
 
-    private void isUnlocked()
+    private void initializeUnlocked()
     {
         string key;
 
@@ -523,7 +521,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                var second = (float) ((TimeSpan) (expectedDate - currentDate)).TotalSeconds;
+                var second = (float) (expectedDate - currentDate).TotalSeconds;
                 Debug.Log(second);
                 yield return new WaitForSeconds(second);
                 var lastHintTime =
