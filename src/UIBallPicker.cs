@@ -17,7 +17,7 @@ public class UIBallPicker : MonoBehaviour
 
         // Rows of four: height grows by 160 at each row's first ball. For example, 9 balls give 3
         // rows and 480.
-        float i = 0f;
+        float height = 0f;
 
         int j = 0;
 
@@ -30,7 +30,7 @@ public class UIBallPicker : MonoBehaviour
 
             if(j==0)
             {
-                i += 160;
+                height += 160;
             }
             j++;
 
@@ -43,7 +43,7 @@ public class UIBallPicker : MonoBehaviour
             buttonBall.GetComponentsInChildren<Image>()[1].sprite = ball.gameObject.GetComponent<SpriteRenderer>().sprite;
         }
 
-        GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, i);
+        GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
     }
 
     private void ChangeBall(BallManager ball)

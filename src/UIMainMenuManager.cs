@@ -76,11 +76,11 @@ public class UIMainMenuManager : MonoBehaviour
             if (gameManager.starToUnlock[category])
             {
                 GameObject buttonCategory = Instantiate(lvlCategory, transform);
-                UILevelCategory temp = buttonCategory.GetComponent<UILevelCategory>();
+                UILevelCategory levelCategory = buttonCategory.GetComponent<UILevelCategory>();
                 Button button = buttonCategory.GetComponent<Button>();
 
-                temp.category.SetText(category.ToString());
-                temp.lvlProgression.SetText(gameManager.completedLevelCountType[category] + " / " + gameManager.levelCountType[category]);
+                levelCategory.category.SetText(category.ToString());
+                levelCategory.lvlProgression.SetText(gameManager.completedLevelCountType[category] + " / " + gameManager.levelCountType[category]);
 
                 // category is per iteration, so each listener captures its own value.
                 button.onClick.AddListener(delegate {
@@ -94,18 +94,18 @@ public class UIMainMenuManager : MonoBehaviour
 
                 // In the locked template, child 0 holds the name and child 3 holds the unlock
                 // text.
-                TextMeshProUGUI category_ = lockedCategory.transform.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>();
-                TextMeshProUGUI locked_ = lockedCategory.transform.GetChild(3).gameObject.GetComponent<TextMeshProUGUI>();
+                TextMeshProUGUI categoryText = lockedCategory.transform.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>();
+                TextMeshProUGUI lockedText = lockedCategory.transform.GetChild(3).gameObject.GetComponent<TextMeshProUGUI>();
 
-                category_.SetText(category.ToString());
+                categoryText.SetText(category.ToString());
                 // stars is indexed by LevelType declaration order, so the third category shows 60.
-                locked_.SetText(stars[index] + " Stars to Unlock");
+                lockedText.SetText(stars[index] + " Stars to Unlock");
             }
 
             index += 1;
         }
         height += 500f;
-        GameObject comingS = Instantiate(comingSoon, transform);
+        Instantiate(comingSoon, transform);
 
         GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
 
