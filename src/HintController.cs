@@ -51,7 +51,7 @@ public class HintController : MonoBehaviour
         }
         else
         {
-            hintCost.SetText($"Hint Cost: {"Free"}");
+            hintCost.SetText("Hint Cost: Free");
         }
 
         StartCoroutine(CheckInterstitial());
@@ -59,7 +59,7 @@ public class HintController : MonoBehaviour
         moreHintButton.onClick.AddListener(() =>
         {
             AppLovin.ShowRewardedInterstitial();
-            hint.SetText($"Validating Hints...");
+            hint.SetText("Validating Hints...");
             StartCoroutine(AddHint());
         });
 

@@ -60,8 +60,7 @@ public class PostGameManager : MonoBehaviour
     {
         int nextIndex = index + 1;
         LevelManager nextLevel = gameManager.levelManagers[nextIndex];
-        bool isUnlocked = gameManager.starToUnlock[nextLevel.levelType];
-        return isUnlocked;
+        return gameManager.starToUnlock[nextLevel.levelType];
     }
 
     public void Success(int star, int nextLevel, GameManager gameManager, int index, OnClick onClick)
