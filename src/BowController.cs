@@ -123,17 +123,17 @@ public class BowController : MonoBehaviour
     private void LateUpdate()
     {
         // Removal is deferred because changing the list inside foreach throws.
-        List<GameObject> ToDestroy = new List<GameObject>();
+        List<GameObject> toRemove = new List<GameObject>();
         foreach (GameObject arrow in arrows) {
             if (arrow == null)
             {
-                ToDestroy.Add(arrow);
+                toRemove.Add(arrow);
                 continue;
             }
             // Arrows without a Rigidbody2D stop being tracked but are not destroyed.
             if (arrow.GetComponent<Rigidbody2D>() == null)
             {
-                ToDestroy.Add(arrow);
+                toRemove.Add(arrow);
                 continue;
             }
             if (isOutOfBound(arrow.transform.position))
@@ -143,7 +143,7 @@ public class BowController : MonoBehaviour
             }
         }
 
-        foreach(GameObject t in ToDestroy)
+        foreach(GameObject t in toRemove)
         {
             arrows.Remove(t);
         }

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class CrateController : MonoBehaviour
@@ -19,11 +18,11 @@ public class CrateController : MonoBehaviour
         }
         ObjectManager objectManager = collision.collider.gameObject.GetComponent<ObjectManager>();
         // Impacts with an ObjectManager play at a lower speed threshold.
-        float min = 50f;
+        float fullVolumeMagnitude = 50f;
         float minimumMagitude = 4f;
         if (objectManager)
         {
-            min = 12.5f;
+            fullVolumeMagnitude = 12.5f;
             minimumMagitude = 1f;
         }
 
@@ -36,8 +35,8 @@ public class CrateController : MonoBehaviour
         float pitch = 0.5f;
         if (magnitude > minimumMagitude)
         {
-            // Louder with impact speed, up to 0.5 at min.
-            volume = Mathf.Lerp(0, 0.5f, magnitude / min);
+            // Louder with impact speed, up to 0.5 at fullVolumeMagnitude.
+            volume = Mathf.Lerp(0, 0.5f, magnitude / fullVolumeMagnitude);
             pitch = UnityEngine.Random.Range(0.8f, 1.2f);
             audioManager.SetVolume(soundName, volume);
             audioManager.SetPitch(soundName, pitch);

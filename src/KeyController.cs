@@ -47,10 +47,10 @@ public class KeyController : MonoBehaviour
         {
             // rotateSpeed serves as the lerp factor and grows by 0.025 each physics step; once it
             // reaches 1 the result equals rotateAmount and the coroutine stops.
-            var i = Mathf.Lerp(initialAngle, rotateAmount, rotateSpeed);
+            var angle = Mathf.Lerp(initialAngle, rotateAmount, rotateSpeed);
             rotateSpeed += 0.025f;
-            rb.MoveRotation(i);
-            if (i.Equals(rotateAmount))
+            rb.MoveRotation(angle);
+            if (angle.Equals(rotateAmount))
             {
                 StopAllCoroutines();
             }
