@@ -25,11 +25,11 @@ public class openCard : MonoBehaviour
 
         if(closeButton!=null)
         {
-            Button closeButton1 = closeButton.GetComponent<Button>();
+            Button closeButtonComponent = closeButton.GetComponent<Button>();
 
-            if(closeButton1!=null)
+            if(closeButtonComponent!=null)
             {
-                closeButton1.onClick.AddListener(close);
+                closeButtonComponent.onClick.AddListener(close);
             }
         }
     }
